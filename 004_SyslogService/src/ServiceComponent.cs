@@ -10,7 +10,7 @@ namespace Syslog.Service
 	public class ServiceComponent : IDisposable
 	{
 		private Thread ServiceThread;
-		private TimeSpan BlockingTime;
+		private TimeSpan BlockingTime = new TimeSpan(0,0,1);
 		private System.Exception exception;
 
 		#region プライベート メソッド

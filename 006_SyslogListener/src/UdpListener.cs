@@ -37,7 +37,7 @@ namespace Syslog.Listener
         public UdpListener(string setting)
         {
             // Listen opens one socket per entry and casts each entry to IPEndPoint.
-            endPointList = IPAddressListSectionHandler.Parse(setting);
+            endPointList = (IList)IPAddressListSectionHandler.Parse(setting);
         }
 
         /// <summary>

@@ -92,7 +92,7 @@ namespace Syslog.Test
 			// Passing null for parent and context works only if the handler ignores them.
 			ret = v.Create( null, null, fragment );
 
-			IDictionary		dict = CustomValueSectionHandler.Parse( fragment.InnerXml );
+			IDictionary		dict = (IDictionary)CustomValueSectionHandler.Parse( fragment.InnerXml );
 			// Gives null when no "keys" entry was parsed; a value that is not a string throws on
 			// the cast.
 			string			key = (string)dict["keys"];

@@ -23,7 +23,7 @@ namespace Syslog.Collector.Writer
 			// Without a setting string, every target keeps its default: owner "dbo", table
 			// "SyslogDetails", an empty database and an empty connection string.
 			if(setting != null)
-				ConfigSetting = CustomValueSectionHandler.Parse( setting );
+				ConfigSetting = (IDictionary)CustomValueSectionHandler.Parse( setting );
 			
 			if (ConfigSetting.Contains(connectionStringKey))
 				connectionString = (string)ConfigSetting[connectionStringKey];

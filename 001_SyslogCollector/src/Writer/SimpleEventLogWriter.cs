@@ -39,7 +39,7 @@ namespace Syslog.Collector.Writer
 		public SimpleEventLogWriter(string setting)
 		{
 			if(setting != null)
-				ConfigSetting = CustomValueSectionHandler.Parse( setting );
+				ConfigSetting = (IDictionary)CustomValueSectionHandler.Parse( setting );
 			if( ConfigSetting.Contains(machineKey) )
 				machineName = (string)ConfigSetting[machineKey];
 		}
@@ -229,11 +229,11 @@ namespace Syslog.Collector.Writer
 			// LOG_WARNING maps to Warning; INFO, NOTICE and DEBUG map to Information. Every other
 			// value, including out-of-range ones, maps to Error.
 			switch(severity){
-				case (int)syslogSeverity.LOG_INFO:
-				case (int)syslogSeverity.LOG_NOTICE:
-				case (int)syslogSeverity.LOG_DEBUG:
+				case (int)Severity.Info:
+				case (int)Severity.Notice:
+				case (int)Severity.Debug:
 					return EventLogEntryType.Information;
-				case (int)syslogSeverity.LOG_WARNING:
+				case (int)Severity.Warning:
 					return EventLogEntryType.Warning;
 				default:
 					// さらに深刻な情報はすべてErrorにする

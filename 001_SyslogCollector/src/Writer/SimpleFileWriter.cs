@@ -24,7 +24,7 @@ namespace Syslog.Collector.Writer
 			// Without a setting string, the defaults apply: daily files under the system log
 			// folder and the platform newline.
 			if(setting != null){
-				ConfigSetting = CustomValueSectionHandler.Parse( setting );
+				ConfigSetting = (IDictionary)CustomValueSectionHandler.Parse( setting );
 				GetReplacedReturnCode();
 			}
 		}

@@ -151,3 +151,44 @@ namespace Syslog.Tests
 		}
 	}
 }
+
+namespace Syslog.Tests
+{
+	using System.Collections;
+	using Syslog.Relay;
+
+	/// <summary>A relay plugin that keeps what it is given, to see where the relay routes.</summary>
+	public class RecordingPlugin : ISyslogRelayPlugin
+	{
+		public static readonly ArrayList Received = new ArrayList();
+		readonly string config;
+		public RecordingPlugin(string config) { this.config = config; }
+		public void Process(SyslogInfo syslog) { lock(Received) Received.Add(config + ":" + syslog.Message.CONTENT); }
+		public string Name { get { return "recording"; } }
+		public void Dispose() { }
+	}
+
+	static class Relaying
+	{
+		public const string Settings = "<defaultEncoding name=\"utf-8\" /><errorPacket rule=\"Drop\" />";
+		public const string PassAll = "<assembly id=\"all\" type=\"Syslog.Relay.Filter.PriorityFilter\" name=\"mlog_relay\"><priority severity=\"Debug\" /></assembly>";
+
+		public static string Config(string plugins = "", string filters = PassAll, string writers = "", string settings = Settings, string listener = "")
+		{
+			return Server.Config("<syslogConfig><settings>" + settings + "</settings><listener>" + listener + "</listener><relay><plugin>" + plugins
+				+ "</plugin><filters>" + filters + "</filters></relay><collector><modules>" + writers + "</modules></collector></syslogConfig>");
+		}
+
+		/// <summary>A packet as the UDP listener makes it.</summary>
+		public static SyslogPacket Packet(string text, string from = "127.0.0.1", int port = 5000, DateTime received = default(DateTime))
+		{
+			SyslogPacket packet = new SyslogPacket();
+			packet.SetPacketString(text, Encoding.UTF8);
+			packet.LocalEndPoint = new IPEndPoint(IPAddress.Loopback, 514);
+			packet.RemoteEndPoint = new IPEndPoint(IPAddress.Parse(from), port);
+			if(received != default(DateTime))
+				packet.ReceivedDateTime = received;
+			return packet;
+		}
+	}
+}

@@ -35,3 +35,42 @@ namespace Syslog.Tests
 		}
 	}
 }
+
+namespace Syslog.Tests
+{
+	using System.Threading;
+
+	public class ServiceModeTests
+	{
+		static void Signal(Running service, string signal)
+		{
+			System.Diagnostics.Process.Start("kill", "-" + signal + " " + service.Process.Id).WaitForExit();
+			Thread.Sleep(3000);
+		}
+
+		[Fact]
+		public void MonoServicePausesContinuesAndStopsTheServer()
+		{
+			int port = Server.FreePort();
+			string dir = Server.Prepare(Server.Config(null).Replace("address=\"0.0.0.0\" port=\"514\"", "address=\"127.0.0.1\" port=\"" + port + "\""));
+			string logs = Path.Combine(dir, "logs");
+			using(Running service = new Running(dir, "/usr/lib/mono/4.5/mono-service.exe", "-l:" + dir + "/lock -n:mLogServer -d:" + dir + " mlog_ctl.exe")) {
+				for(int i = 0; i < 100 && !File.Exists(dir + "/lock"); i++)
+					Thread.Sleep(100);
+				Thread.Sleep(3000);
+				Server.Send(port, "<14>before pause");
+				Assert.Contains("before pause", Server.WaitForFile(logs, "*.log", "before pause"));
+				Signal(service, "USR1");
+				Server.Send(port, "<14>while paused");
+				Signal(service, "USR2");
+				Server.Send(port, "<14>after continue");
+				Assert.Contains("after continue", Server.WaitForFile(logs, "*.log", "after continue"));
+				Signal(service, "TERM");
+				Assert.True(service.Process.WaitForExit(20000));
+				string log = Server.WaitForFile(logs, "*.log", "stoped.");
+				Assert.DoesNotContain("while paused", log);
+				Assert.Contains("Simple File Writer stoped.", log);
+			}
+		}
+	}
+}

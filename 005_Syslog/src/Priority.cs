@@ -12,10 +12,10 @@ namespace Syslog
         #region " 定数 定義 "
 
         // Priority文字列をFacilityに当てはめるための正規表現です。
-        private const string FacilityRegexPattern = @"^(Kern(?:el)?)|(User(?:-level)?)|(Mail)|(Daemon)|(Auth)|(Syslog)|(Lpr)|(News)|(Uucp)|(Cron)|(AuthPriv)|(Ftp)|(Ntp)|(Security)|(Alert)|(Console)|(local[_-]?(?<level>[0-7]))$";
+        private const string FacilityRegexPattern = @"^(?:(Kern(?:el)?)|(User(?:-level)?)|(Mail)|(Daemon)|(Auth)|(Syslog)|(Lpr)|(News)|(Uucp)|(Cron)|(AuthPriv)|(Ftp)|(Ntp)|(Security)|(Alert)|(Console)|(local[_-]?(?<level>[0-7])))$";
 
         // Priority文字列をSeverityに当てはめるための正規表現です。
-        private const string SeverityRegexPattern = @"^(Emerg(?:ency)?|Panic)|(Alert)|(Crit(?:ical)?)|(Err(?:or)?)|(Warn(?:ing)?)|(Notice)|(Info(?:rmation(?:al)?)?)|(Debug)$";
+        private const string SeverityRegexPattern = @"^(?:(Emerg(?:ency)?|Panic)|(Alert)|(Crit(?:ical)?)|(Err(?:or)?)|(Warn(?:ing)?)|(Notice)|(Info(?:rmation(?:al)?)?)|(Debug))$";
 
         #endregion
 

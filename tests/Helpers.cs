@@ -7,6 +7,9 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 
+// The event log tests point MONO_EVENTLOG_TYPE, a variable of the whole process, at folders of their own.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Syslog.Tests
 {
 	/// <summary>

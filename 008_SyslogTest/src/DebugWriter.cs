@@ -1,7 +1,6 @@
 using	System;
 using	System.Diagnostics;
 using	Syslog.Relay;
-using	Syslog.Schema;
 
 namespace Syslog.Test
 {

@@ -31,8 +31,9 @@ namespace Syslog.Test
 		static void Main(string[] args)
 		{
 			// Sends a bare HTTP/1.0 request to port 80 and prints the whole reply; ReadToEnd
-			// returns only once the server closes the connection.
-			IPAddress	addr = IPAddress.Parse("203.178.141.194");
+			// returns only once the server closes the connection. The first argument names
+			// another address to ask.
+			IPAddress	addr = IPAddress.Parse( args.Length > 0 ? args[0] : "203.178.141.194" );
 			using( TcpClient client = new TcpClient(addr.AddressFamily) )
 			{
 				client.Connect( addr, 80 );

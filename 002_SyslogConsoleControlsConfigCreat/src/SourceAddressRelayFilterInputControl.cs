@@ -11,7 +11,7 @@ namespace Syslog.Console.Controls.ConfigCreator
 {
 	public class SourceAddressRelayFilterInputControl : ConfigInputControl
 	{
-		private System.Windows.Forms.Label SourceAddressFilterLabel;
+		protected System.Windows.Forms.Label SourceAddressFilterLabel;
 		private System.Windows.Forms.Label IPAddressLabel;
 		private Syslog.Console.Controls.IPAddressBox IPAddressTextBox;
 		private System.Windows.Forms.Label PortLabel;

@@ -1,6 +1,6 @@
 using System;
 
-namespace Syslog.Console.Controls
+namespace Syslog.Console.Controls.ConfigCreator
 {
 	/// <summary>
 	/// エンコーディング選択コンボボックスを提供します。

@@ -20,7 +20,7 @@ namespace Syslog.Console.Controls.ConfigCreator
 		private System.Windows.Forms.ColumnHeader IPAddressColumn;
 		private System.Windows.Forms.ColumnHeader EncodingColumn;
 		private System.Windows.Forms.ListView EncodingListView;
-		private Syslog.Console.Controls.ConfigCreator.IPAddressBox IPAddressTextBox;
+		private Syslog.Console.Controls.IPAddressBox IPAddressTextBox;
 		private Syslog.Console.Controls.ConfigCreator.EncodingSelectorComboBox EncodingCombo;
 		/// <summary>
 		/// 必要なデザイナ変数です。
@@ -67,7 +67,7 @@ namespace Syslog.Console.Controls.ConfigCreator
 			this.EncodingColumn = new System.Windows.Forms.ColumnHeader();
 			this.AddButton = new System.Windows.Forms.Button();
 			this.DeleteButton = new System.Windows.Forms.Button();
-			this.IPAddressTextBox = new Syslog.Console.Controls.ConfigCreator.IPAddressBox();
+			this.IPAddressTextBox = new Syslog.Console.Controls.IPAddressBox();
 			this.EncodingCombo = new Syslog.Console.Controls.ConfigCreator.EncodingSelectorComboBox();
 			this.InputGroup.SuspendLayout();
 			this.InputGroup.Controls.Add(this.EncodingCombo);

@@ -289,7 +289,7 @@ namespace Syslog.Listener
                     // 待ち受けを開始したログを記録
                     Trace.WriteLine(string.Format("{0} でソケットを開きました", endPoint.ToString()), "Syslog.Listener.UdpListener");
                 }
-                catch (SocketException excep)
+                catch (Exception excep)
                 {
                     Debug.Assert(false, "ソケットのオープン中にエラーが発生しました", excep.ToString());
 
@@ -298,8 +298,12 @@ namespace Syslog.Listener
                     Trace.WriteLine(excep, "Syslog.Listener.UdpListener");
                     Trace.Unindent();
 
-                    // On failure only this socket is closed. Sockets opened earlier in the loop
-                    // stay open and listed, and IsListen stays false.
+                    // On failure only this socket is closed and taken off the list. Sockets opened
+                    // earlier in the loop stay open and listed, and IsListen stays false.
+                    lock (sockets.SyncRoot)
+                    {
+                        sockets.Remove(socket);
+                    }
                     if (socket != null)
                         socket.Close();
                     throw(excep);

@@ -166,7 +166,12 @@ namespace Syslog.Tests
 		public static readonly ArrayList Received = new ArrayList();
 		readonly string config;
 		public RecordingPlugin(string config) { this.config = config; }
-		public void Process(SyslogInfo syslog) { lock(Received) Received.Add(config + ":" + syslog.Message.CONTENT); }
+		public void Process(SyslogInfo syslog)
+		{
+			if(config == "slow")
+				Thread.Sleep(300);
+			lock(Received) Received.Add(config + ":" + syslog.Message.CONTENT);
+		}
 		public string Name { get { return "recording"; } }
 		public void Dispose() { }
 	}

@@ -59,6 +59,26 @@ namespace Syslog.Tests
 
 	public class ServiceModeTests
 	{
+		[Fact]
+		public void StoppingRelaysThePacketsStillQueued()
+		{
+			int port = Server.FreePort();
+			string listener = "<modules><assembly id=\"udp\" type=\"Syslog.Listener.UDPListener\" name=\"mlog_listen\"><allow address=\"127.0.0.1\" port=\"" + port + "\" /></assembly></modules>";
+			string plugin = "<assembly id=\"rec\" type=\"Syslog.Tests.RecordingPlugin\" name=\"mlog.Tests\">slow</assembly>";
+			Server.InDomain(Relaying.Config(plugin, listener: listener), StopWhileQueued, port);
+		}
+
+		static void StopWhileQueued()
+		{
+			Syslog.Service.ServiceComponent service = new Syslog.Service.ServiceComponent();
+			service.Start();
+			for(int i = 0; i < 5; i++)
+				Server.Send(Server.Arg<int>(0), "<14>queued " + i);
+			Thread.Sleep(300);
+			service.Stop();
+			Assert.Equal(5, RecordingPlugin.Received.Count);
+		}
+
 		static void Signal(Running service, string signal)
 		{
 			System.Diagnostics.Process.Start("kill", "-" + signal + " " + service.Process.Id).WaitForExit();

@@ -66,7 +66,8 @@ namespace Syslog.Tests
 		/// <summary>Runs a static method in an AppDomain whose config file is the given one.</summary>
 		public static void InDomain(string config, CrossAppDomainDelegate action, params object[] data)
 		{
-			string file = Path.Combine(Prepare(config), "mlog_ctl.exe.config");
+			string file = Path.Combine(Path.GetTempPath(), "mlog-" + Guid.NewGuid().ToString("N") + ".config");
+			File.WriteAllText(file, config);
 			AppDomainSetup setup = new AppDomainSetup();
 			setup.ApplicationBase = BinDir;
 			setup.ConfigurationFile = file;

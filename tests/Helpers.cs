@@ -43,6 +43,15 @@ namespace Syslog.Tests
 				return ((IPEndPoint)probe.Client.LocalEndPoint).Port;
 		}
 
+		/// <summary>A socket that holds the loopback port so that no other socket can bind it.</summary>
+		public static Socket Take(int port)
+		{
+			Socket taken = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+			taken.ExclusiveAddressUse = true;
+			taken.Bind(new IPEndPoint(IPAddress.Loopback, port));
+			return taken;
+		}
+
 		public static void Send(int port, string text) { Send(port, Encoding.UTF8.GetBytes(text)); }
 
 		public static void Send(int port, byte[] data)

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Net.Sockets;
 using Syslog.Listener;
 using Xunit;
 
@@ -66,6 +67,21 @@ namespace Syslog.Tests
 				Server.Send(port, "<14>after continue");
 				Assert.Equal("<14>after continue", controller.GetPacket(5000).GetPacketString());
 			}
+		}
+
+		[Fact]
+		public void AnEndpointThatCannotOpenFailsTheStartAndClosesTheEndpointsOpenedBeforeIt()
+		{
+			int port = Server.FreePort(), takenPort = Server.FreePort();
+			string second = "<allow address=\"127.0.0.1\" port=\"" + takenPort + "\" /></assembly>";
+			using(Server.Take(takenPort))
+				Server.InDomain(Server.Config(ListenerConfig(port).Replace("</assembly>", second)), FailedStartInDomain, port);
+		}
+
+		static void FailedStartInDomain()
+		{
+			Assert.ThrowsAny<SocketException>(() => new ListenerController());
+			Server.Take(Server.Arg<int>(0)).Close();
 		}
 
 		[Theory]

@@ -47,12 +47,14 @@ namespace Syslog.Tests
 			Assert.Equal(new object[] { "rec:passes" }, RecordingPlugin.Received.ToArray());
 		}
 
-		[Fact]
-		public void RelayTracerTracesEachMessageAndPacketsDecodeWithTheDefaultEncoding()
+		[Theory]
+		[InlineData("shift_jis", "shift_jis")]
+		[InlineData("no-such-encoding", "euc-jp")]
+		public void RelayTracerTracesEachMessageAndPacketsDecodeWithTheDefaultEncoding(string name, string decodedWith)
 		{
-			string settings = "<defaultEncoding name=\"shift_jis\" /><errorPacket rule=\"Drop\" />";
+			string settings = "<defaultEncoding name=\"" + name + "\" /><errorPacket rule=\"Drop\" />";
 			string plugins = Recorder + "<assembly id=\"tracer\" type=\"Syslog.Relay.RelayTracer\" name=\"mlog_relay\" />";
-			Server.InDomain(Relaying.Config(plugins, settings: settings), TraceInDomain);
+			Server.InDomain(Relaying.Config(plugins, settings: settings), TraceInDomain, decodedWith, name != decodedWith);
 		}
 
 		static void TraceInDomain()
@@ -60,11 +62,12 @@ namespace Syslog.Tests
 			StringWriter trace = new StringWriter();
 			Trace.Listeners.Add(new TextWriterTraceListener(trace));
 			SyslogPacket packet = Relaying.Packet("");
-			packet.PacketData = Encoding.GetEncoding("shift_jis").GetBytes("<14>日本語");
+			packet.PacketData = Encoding.GetEncoding(Server.Arg<string>(0)).GetBytes("<14>日本語");
 			using(RelayController relay = new RelayController())
 				relay.Relay(packet);
 			Trace.Flush();
 			Assert.Contains("Syslog.Relay.RelayTracer: Relay Plugin Process Event.", trace.ToString());
+			Assert.Equal(Server.Arg<bool>(1), trace.ToString().Contains("Syslog.Config.DefaultEncoding: 指定された文字エンコーディングが利用できませんでした!"));
 			Assert.Equal(new object[] { "rec:日本語" }, RecordingPlugin.Received.ToArray());
 		}
 	}

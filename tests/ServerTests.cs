@@ -27,16 +27,15 @@ namespace Syslog.Tests
 		public void AListenerEndpointThatCannotOpenEndsConsoleModeWithItsErrorAndNoCrash()
 		{
 			int port = Server.FreePort();
-			using(System.Net.Sockets.Socket taken = new System.Net.Sockets.Socket(System.Net.Sockets.AddressFamily.InterNetwork, System.Net.Sockets.SocketType.Dgram, System.Net.Sockets.ProtocolType.Udp)) {
-				taken.ExclusiveAddressUse = true;
-				taken.Bind(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, port));
-			using(Running server = new Running(Server.Prepare(Server.Config(null).Replace("address=\"0.0.0.0\" port=\"514\"", "address=\"127.0.0.1\" port=\"" + port + "\"")), "mlog_ctl.exe", "--console")) {
+			// The first endpoint opens, the second cannot.
+			string endpoints = "address=\"127.0.0.1\" port=\"" + Server.FreePort() + "\" /><allow address=\"127.0.0.1\" port=\"" + port + "\"";
+			using(Server.Take(port))
+			using(Running server = new Running(Server.Prepare(Server.Config(null).Replace("address=\"0.0.0.0\" port=\"514\"", endpoints)), "mlog_ctl.exe", "--console")) {
 				Assert.True(server.Process.WaitForExit(30000), server.Output);
 				server.Process.WaitForExit();
 				Assert.Contains("Address already in use", server.Output);
 				Assert.DoesNotContain("Unhandled Exception", server.Output);
 				Assert.Equal(0, server.Process.ExitCode);
-			}
 			}
 		}
 

@@ -42,10 +42,13 @@ namespace Syslog.Tests
 		public void FileWriterWritesItsFormatInItsEncodingWithReturnCodesReplaced()
 		{
 			string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
-			string writers = FileWriter("f", dir, "encoding=\"shift_jis\" replaceReturnCode=\" \\t \"", "[{Syslog:tag}] {SrcIP:all} {Syslog:content}");
+			string writers = FileWriter("f", dir, "encoding=\"shift_jis\" replaceReturnCode=\" \\t \"", "[{Syslog:tag}] {SrcIP:all} {Syslog:content}")
+				+ FileWriter("g", dir + "/g", "encoding=\"utf-8\" replaceReturnCode=\" | \"", "{Syslog:content}");
 			Server.InDomain(Relaying.Config(writers: writers), RelayJapaneseLines);
 			string file = Directory.GetFiles(dir).Single();
 			Assert.Contains("[app] 192.0.2.7:5000 : 日本語 \t 二行目", File.ReadAllText(file, Encoding.GetEncoding("shift_jis")));
+			// Each writer replaces with its own setting only.
+			Assert.Contains(": 日本語 | 二行目", File.ReadAllText(Directory.GetFiles(dir + "/g").Single()));
 		}
 
 		static void RelayJapaneseLines()

@@ -64,7 +64,14 @@ namespace Syslog.Listener
 				}
 			}
 
-			Continue();
+			try{
+				Continue();
+			}
+			catch(Exception){
+				// 開いたリスナを閉じてから伝える
+				Close();
+				throw;
+			}
 		}
 
 		#endregion

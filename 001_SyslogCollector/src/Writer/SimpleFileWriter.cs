@@ -165,7 +165,8 @@ namespace Syslog.Collector.Writer
 			// The format comes from the entry stored under the empty key.
 			string format = (string)ConfigSetting[string.Empty];
 
-			// 改行コードを置換する
+			// 改行コードを置換する (他のライタへ渡るメッセージは変えないよう複製に対して行う)
+			info = info.Clone();
 			info.Message.SetMSG( ReplaceReturnCode.Replace(info.Message.MSG, ReturnCode) );
 
 			return SyslogFormatter.Serialize(info, format);

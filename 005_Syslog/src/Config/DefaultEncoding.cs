@@ -35,7 +35,7 @@ namespace Syslog.Config {
 				//設定ファイルから読み込めたら読み込めた設定を使用
 				if( config != null && config.Contains(ConfigEncodingKey) )
 					return System.Text.Encoding.GetEncoding( config[ConfigEncodingKey].ToString() );
-			}catch(NotSupportedException e){
+			}catch(Exception e) when (e is ArgumentException || e is NotSupportedException){
 				//指定された文字エンコーディングが無効(利用できない)
 				Debug.Assert(false, "指定された文字エンコーディングが利用できませんでした!", e.ToString());
 				// After the failure is logged, control falls through to the euc-jp default.

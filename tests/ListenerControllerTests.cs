@@ -42,6 +42,8 @@ namespace Syslog.Tests
 				Assert.InRange(watch.ElapsedMilliseconds, 600, 5000);
 				Assert.Null(controller.GetPacket(TimeSpan.Zero));
 
+				// An empty datagram leaves the socket listening.
+				Server.Send(port, new byte[0]);
 				Server.Send(port, "<14>first");
 				Server.Send(port, "<14>second");
 				Assert.Equal("<14>first", controller.GetPacket(5000).GetPacketString());

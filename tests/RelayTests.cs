@@ -1,7 +1,10 @@
 using System;
 using System.Diagnostics;
+using System.Configuration;
 using System.IO;
+using System.Linq;
 using System.Text;
+using Syslog.Config;
 using Syslog.Relay;
 using Xunit;
 
@@ -45,6 +48,22 @@ namespace Syslog.Tests
 				relay.Relay(Relaying.Packet("<14>info", "192.0.2.1", 5000));
 			}
 			Assert.Equal(new object[] { "rec:passes" }, RecordingPlugin.Received.ToArray());
+		}
+
+		[Fact]
+		public void ModuleSectionKeepsEntriesSharingAnIdAndReadsUnsetNamePartsAsNull()
+		{
+			string plugins = "<assembly id=\"dup\" type=\"Syslog.Relay.RelayTracer\" name=\"mlog_relay\" />"
+				+ "<assembly id=\"dup\" type=\"Syslog.Tests.RecordingPlugin\" name=\"mlog.Tests\" version=\"1.0\" culture=\"neutral\" publicKeyToken=\"0a1B\" />";
+			Server.InDomain(Relaying.Config(plugins), ReadPluginSection);
+		}
+
+		static void ReadPluginSection()
+		{
+			AssemblyEntryCollection entries = (AssemblyEntryCollection)ConfigurationSettings.GetConfig("syslogConfig/relay/plugin");
+			Assert.Equal(new[] { "Syslog.Relay.RelayTracer", "Syslog.Tests.RecordingPlugin" }, entries.AllValues.Select(e => e.Type));
+			Assert.Equal(new string[] { null, null, null }, new[] { entries[0].PublicKeyToken, entries[0].Culture, entries[0].Version });
+			Assert.Equal(new[] { "0a1b", "Neutral", "1.0" }, new[] { entries[1].PublicKeyToken, entries[1].Culture, entries[1].Version });
 		}
 
 		[Theory]

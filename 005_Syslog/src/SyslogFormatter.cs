@@ -139,8 +139,11 @@ namespace Syslog {
 			if(style.Success){
 				if(style.ToString().ToLower() == "port")
 					return ip.Port.ToString();
-				if(style.ToString().ToLower() == "host")
-					return Dns.GetHostByAddress( ReplaceData.LocalEndPoint.Address ).HostName;
+				if(style.ToString().ToLower() == "host"){
+					// 逆引きできなければアドレスのまま出力する
+					try{ return Dns.GetHostByAddress( ReplaceData.LocalEndPoint.Address ).HostName; }
+					catch(System.Net.Sockets.SocketException){ return ip.Address.ToString(); }
+				}
 				if(style.ToString().ToLower() == "all"){
 					if(ip.AddressFamily == System.Net.Sockets.AddressFamily.InterNetworkV6)
 						return String.Format("[{0}]:{1}", ip.Address.ToString(), ip.Port);
@@ -163,8 +166,11 @@ namespace Syslog {
 			if(style.Success){
 				if(style.ToString().ToLower() == "port")
 					return ip.Port.ToString();
-				if(style.ToString().ToLower() == "host")
-					return Dns.GetHostByAddress( ReplaceData.RemoteEndPoint.Address ).HostName;
+				if(style.ToString().ToLower() == "host"){
+					// 逆引きできなければアドレスのまま出力する
+					try{ return Dns.GetHostByAddress( ReplaceData.RemoteEndPoint.Address ).HostName; }
+					catch(System.Net.Sockets.SocketException){ return ip.Address.ToString(); }
+				}
 				if(style.ToString().ToLower() == "all"){
 					if(ip.AddressFamily == System.Net.Sockets.AddressFamily.InterNetworkV6)
 						return String.Format("[{0}]:{1}", ip.Address.ToString(), ip.Port);

@@ -616,10 +616,12 @@ namespace Syslog
                 {
                     length = 1024;
                     // The first 1024 bytes are decoded and encoded again instead of sliced, so the
-                    // result is rebuilt from the decoded characters.
-                    char[] char_packet = encode.GetChars(byte_packet, 0, length);
+                    // result is rebuilt from the decoded characters. The decoder is not flushed, so
+                    // a character cut at the end is dropped rather than replaced.
+                    char[] char_packet = new char[encode.GetMaxCharCount(length)];
+                    int char_length = encode.GetDecoder().GetChars(byte_packet, 0, length, char_packet, 0, false);
                     // byte配列を再度全体取得してしまう。
-                    return encode.GetBytes(char_packet);
+                    return encode.GetBytes(char_packet, 0, char_length);
                 }
             }
             return byte_packet;
@@ -692,13 +694,13 @@ namespace Syslog
                     // raises SocketException.
                     IPHostEntry lookup = Dns.GetHostByAddress(host);
                     // Only the first label of the resolved name is kept, e.g. "myhost.example.com"
-                    // gives "myhost".
-                    Regex re = new Regex(@"^(?>(?<Host>[a-zA-Z]([-a-zA-Z0-9]{0,61}[a-zA-Z0-9])?))\.", RegexOptionGroup);
+                    // gives "myhost"; a name without a dot is kept whole.
+                    Regex re = new Regex(@"^(?>(?<Host>[a-zA-Z]([-a-zA-Z0-9]{0,61}[a-zA-Z0-9])?))(\.|$)", RegexOptionGroup);
                     Match m = re.Match(lookup.HostName);
                     if (m.Success)
                         return m.Groups["Host"].Value;
-                    // A resolved name without a dot, or whose first label fails the pattern, gives
-                    // back the address text itself.
+                    // A resolved name whose first label fails the pattern gives back the address
+                    // text itself.
                     return host;
                 }
                 catch (FormatException)

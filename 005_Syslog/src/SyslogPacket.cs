@@ -100,10 +100,9 @@ namespace Syslog
             get { return optionList; }
             set
             {
-                // Null is rejected, and the cast means only a HybridDictionary is accepted; any
-                // other IDictionary throws InvalidCastException.
+                // Null is rejected; any other IDictionary is taken as it is.
                 if (value != null)
-                    optionList = (HybridDictionary)value;
+                    optionList = value;
                 else
                     throw new ArgumentNullException("Option");
             }

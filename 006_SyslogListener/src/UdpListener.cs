@@ -122,25 +122,25 @@ namespace Syslog.Listener
 
                 // ログ受信イベントの発生
                 OnPacketReceived(new ReceivedEventArgs(this, packet));
+            }
 
-                // 次の受信準備
-                ListenerState nextstate = new ListenerState(socket.AddressFamily);
-                nextstate.Sockets = socket;
+            // 次の受信準備 (受信エラーや長さ 0 のデータグラムのあとも待ち受けを続ける)
+            ListenerState nextstate = new ListenerState(socket.AddressFamily);
+            nextstate.Sockets = socket;
 
-                // 非同期受信待機
-                if (Disposed)
-                {
-                    return;
-                }
-                try
-                {
-                    socket.BeginReceiveFrom(nextstate.Buffer, 0, nextstate.BufferSize, SocketFlags.None, ref nextstate.TempEndPoint, new AsyncCallback(ReceiveFromCallback), nextstate);
-                }
-                catch (ObjectDisposedException)
-                {
-                    // Disposeが既に終わってたときのため
-                    return;
-                }
+            // 非同期受信待機
+            if (Disposed)
+            {
+                return;
+            }
+            try
+            {
+                socket.BeginReceiveFrom(nextstate.Buffer, 0, nextstate.BufferSize, SocketFlags.None, ref nextstate.TempEndPoint, new AsyncCallback(ReceiveFromCallback), nextstate);
+            }
+            catch (ObjectDisposedException)
+            {
+                // Disposeが既に終わってたときのため
+                return;
             }
         }
         #endregion
@@ -333,9 +333,10 @@ namespace Syslog.Listener
         protected bool OnPacketReceived(ReceivedEventArgs e)
         {
             // With several handlers registered, the delegate call returns only the last handler's
-            // result.
-            if (f != null && e != null)
-                return (f(this, e));
+            // result. The field is read once, so a handler removed meanwhile cannot leave it null.
+            ReceivedEventHandler handler = f;
+            if (handler != null && e != null)
+                return (handler(this, e));
             return false;
         }
 
@@ -355,7 +356,7 @@ namespace Syslog.Listener
                     {
                         foreach (Socket sock in sockets)
                         {
-                            if (sock.Connected)
+                            if (sock.IsBound)
                                 sb.AppendFormat(", {0}", sock.LocalEndPoint.ToString());
                         }
                     }

@@ -104,6 +104,8 @@ namespace Syslog.Relay {
 						fe.ToString());
 					Trace.WriteLine("リレープラグインモジュールの読み込みに失敗しました!",
 						"Syslog.Relay.RelayController");
+					// 読み込み済みのプラグインを解放してから投げ直す
+					this.Dispose();
 					throw fe;
 				}
 			}
@@ -136,6 +138,8 @@ namespace Syslog.Relay {
 						fe.ToString());
 					Trace.WriteLine("リレーフィルタの読み込みに失敗しました!",
 						"Syslog.Relay.RelayController");
+					// 読み込み済みのプラグインとフィルタを解放してから投げ直す
+					this.Dispose();
 					throw fe;
 				}
 			}

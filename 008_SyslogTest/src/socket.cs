@@ -229,8 +229,7 @@ namespace Syslog.Test
 			Console.WriteLine( "PRI: " + re.Match( "<2>Jun  3 23:54:01 hostname TAG[test]: チャム＆レオ").Groups["PRI"].Value );
 			Console.WriteLine( "TME: " + re.Match( "<2>Jun  3 23:54:01 hostname TAG[test]: チャム＆レオ").Groups["TimeStamp"].Value );
 			Console.WriteLine( "HST: " + re.Match( "<2>Jun  3 23:54:01 hostname TAG[test]: チャム＆レオ").Groups["Host"].Value );
-			// The outer pattern has no TAG group, so this always prints an empty value.
-			Console.WriteLine( "MSG: " + re.Match( "<2>Jun  3 23:54:01 hostname TAG[test]: チャム＆レオ").Groups["TAG"].Value );
+			Console.WriteLine( "MSG: " + re.Match( "<2>Jun  3 23:54:01 hostname TAG[test]: チャム＆レオ").Groups["MSG"].Value );
 			Console.WriteLine( content.Match( re.Match( "<2>Jun  3 23:54:01 hostname TAG[test]: チャム＆レオ").Groups["MSG"].Value ).Groups["TAG"] );
 
 			Console.ReadLine();
@@ -367,7 +366,7 @@ namespace Syslog.Test
 				queue.Enqueue( Encoding.Unicode.GetString( state.buffer, 0, length ));
 				queue.Enqueue( ((IPEndPoint)endPoint).ToString() );
 				// 再度受信要求を出す
-				socket.BeginReceiveFrom( state.buffer, 0, 1024,
+				socket.BeginReceiveFrom( state.buffer, 0, state.buffer.Length,
 											SocketFlags.None, ref state.SrcHost,
 											new AsyncCallback(ReceiveCallback), state);
 			}

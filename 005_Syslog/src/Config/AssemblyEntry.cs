@@ -184,7 +184,8 @@ namespace Syslog.Config {
 		/// アセンブリの公開鍵トークン．
 		/// </summary>
 		public String PublicKeyToken {
-			get{ return ByteToHex( GetPublicKeyToken() ); }
+			// 設定されていなければ null を返す
+			get{ return GetPublicKeyToken() == null ? null : ByteToHex( GetPublicKeyToken() ); }
 			set{
 				// A null or empty string clears the token instead of storing a zero-length byte
 				// array.
@@ -200,6 +201,9 @@ namespace Syslog.Config {
 		/// </summary>
 		public String Culture {
 			get{
+				// 設定されていなければ null を返す(null を設定した場合と同じ)
+				if(GetCultureInfo() == null)
+					return null;
 				String culture = GetCultureInfo().Name;
 
 				// The invariant culture has an empty Name, and it is shown as "Neutral". The
@@ -238,7 +242,8 @@ namespace Syslog.Config {
 		/// </summary>
 		public String Version {
 			get{
-				return assemblyInfo.Version.ToString();
+				// 設定されていなければ null を返す
+				return assemblyInfo.Version == null ? null : assemblyInfo.Version.ToString();
 			}
 			set{
 				assemblyInfo.Version = new Version(value);
@@ -289,7 +294,8 @@ namespace Syslog.Config {
 			string buff = Token;
 			// Each byte takes two hex digits, so "0a1b2c" (6 characters) gives 3 bytes. With an
 			// odd length the array size rounds down and the last lone digit is ignored, so 7
-			// characters also give 3 bytes.
+			// characters also give 3 bytes. A character that is not a hex digit throws
+			// ArgumentException instead of leaving part of the token zero.
 			byte[]	Hash = new byte[ buff.Length / 2 ];
 			
 			try{
@@ -297,7 +303,9 @@ namespace Syslog.Config {
 					Hash[index] = byte.Parse(""+buff[i]+buff[i+1], NumberStyles.HexNumber);
 					index++;
 				}
-			}catch{}
+			}catch(FormatException ex){
+				throw new ArgumentException("PublicKeyToken が16進数の文字列ではありません", "PublicKeyToken", ex);
+			}
 			
 			return Hash;
 		}

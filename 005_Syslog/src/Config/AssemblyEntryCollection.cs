@@ -122,8 +122,9 @@ namespace Syslog.Config {
 
 			// This lock shuts out only callers that also lock SyncRoot, which is this same object.
 			lock(this){
-				foreach(string key in this.Keys)
-					clone.Add( (AssemblyEntry)this[key].Clone() );
+				// キーではなく位置で辿るので、同じIDのエントリもすべて複製される
+				foreach(AssemblyEntry entry in this)
+					clone.Add( (AssemblyEntry)entry.Clone() );
 			}
 
 			return clone;

@@ -45,7 +45,7 @@ namespace Syslog.Config.EventLog {
 		/// <summary>正規表現のパターンを表す文字列</summary>
 		public string RegexPattern{
 			get{
-				return eventRegex.ToString();
+				return eventRegex == null ? null : eventRegex.ToString();
 			}set{
 				if(value != null){
 					// An invalid pattern throws while the configuration is being read. A null

@@ -62,6 +62,11 @@ namespace Syslog.Tests
 				Field<TabControl>(creator, "ConfigCreatorTab").SelectedTab = Field<TabPage>(creator, "UDPListenerPage");
 				Application.DoEvents();
 				Field<ListView>(udp, "IPAddressList").Items.Clear();
+				// Text that is not an address stays in the box and adds nothing.
+				Field<IPAddressBox>(udp, "IPAddressTextBox").Text = "no address";
+				Field<Button>(udp, "AddButton").PerformClick();
+				Assert.Empty(Field<ListView>(udp, "IPAddressList").Items);
+				Assert.Equal("no address", Field<IPAddressBox>(udp, "IPAddressTextBox").Text);
 				Field<IPAddressBox>(udp, "IPAddressTextBox").Text = "127.0.0.1";
 				Field<NumericUpDown>(udp, "PortUpDown").Value = port;
 				Field<Button>(udp, "AddButton").PerformClick();
@@ -179,6 +184,13 @@ namespace Syslog.Tests
 			}
 		}
 
+		[Fact]
+		public void TraceMonitorIsCreatedWithAnEmptyView()
+		{
+			using(TraceMonitorControl monitor = new TraceMonitorControl())
+				Assert.Empty(Field<System.Data.DataView>(monitor, "TraceDataView"));
+		}
+
 		static string WaitForStatus(ServiceConsoleControl service, string text)
 		{
 			Label status = Field<Label>(service, "CurrentStatus");
@@ -237,6 +249,11 @@ namespace Syslog.Tests
 
 					startupMode.SelectedIndex = 0;
 					Field<Button>(service, "ApplyButton").Enabled = true;
+					// A status poll comes before Apply and keeps the new selection.
+					for(int i = 0; i < 20; i++) {
+						Thread.Sleep(200);
+						Application.DoEvents();
+					}
 					Field<Button>(service, "ApplyButton").PerformClick();
 					using(RegistryKey key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(ServiceKey))
 						Assert.Equal(2, key.GetValue("Start"));

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using Syslog.Collector.Writer;
 using Syslog.Relay;
 using Xunit;
 
@@ -55,6 +56,19 @@ namespace Syslog.Tests
 		{
 			using(RelayController relay = new RelayController())
 				relay.Relay(Relaying.Packet("<14>Dec 14 10:00:00 host app: 日本語\n二行目", "192.0.2.7"));
+		}
+
+		[Fact]
+		public void FileWriterOpenedAgainAfterCloseWritesItsStopLineAgain()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+			SimpleFileWriter writer = new SimpleFileWriter("<simpleFileWriter outputPath=\"" + dir + "\" encoding=\"utf-8\" />");
+			writer.Open();
+			writer.Close();
+			writer.Open();
+			writer.Close();
+			string[] lines = File.ReadAllLines(Directory.GetFiles(dir).Single());
+			Assert.Equal(new[] { "started.", "stoped.", "started.", "stoped." }, lines.Select(l => l.Substring(l.LastIndexOf(' ') + 1)));
 		}
 
 		[Fact]

@@ -34,7 +34,9 @@ namespace Syslog.Collector
 					if(writer != null){
 						writer.Open();
 							// Entries are keyed by entry ID, so a duplicate ID replaces the
-							// earlier writer without closing it.
+							// earlier writer, which is closed first.
+							if( WriterList.Contains(entry.ID) )
+								((ISyslogWriter)WriterList[entry.ID]).Close();
 							WriterList[entry.ID] = writer;
 					}
 					else{
@@ -47,6 +49,8 @@ namespace Syslog.Collector
 					Trace.Indent();
 						Trace.WriteLine(ex, "Syslog.Collector.CollectorController");
 					Trace.Unindent();
+					// 開いたライタを閉じてから投げ直す
+					Dispose();
 					throw ex;
 				}
 			}

@@ -253,8 +253,8 @@ namespace Syslog.Console.Controls.ConfigCreator
 
 		private void IPAddressTextBox_TextChanged(object sender, System.EventArgs e)
 		{
-			// Add is enabled by text length only. Text that is not an address makes
-			// IPAddress.Parse throw FormatException when it is added.
+			// Add is enabled by text length only. Text that is not an address is left in the
+			// box when Add is clicked.
 			if(this.IPAddressTextBox.TextLength > 0)
 				this.AddButton.Enabled = true;
 			else
@@ -278,10 +278,14 @@ namespace Syslog.Console.Controls.ConfigCreator
 		#region 追加ボタンイベント
 		private void AddButton_Click(object sender, System.EventArgs e)
 		{
-			// The up-down caps the port at 65535, so the int cast keeps the value.
-			this.AddIPAddress(this.IPAddressTextBox.Text, (int)this.PortUpDown.Value);
-			// Clearing the box disables Add again through TextChanged.
-			this.IPAddressTextBox.Clear();
+			try
+			{
+				// The up-down caps the port at 65535, so the int cast keeps the value.
+				this.AddIPAddress(this.IPAddressTextBox.Text, (int)this.PortUpDown.Value);
+				// Clearing the box disables Add again through TextChanged.
+				this.IPAddressTextBox.Clear();
+			}
+			catch(FormatException) {}
 			this.IPAddressTextBox.Focus();
 		}
 		#endregion

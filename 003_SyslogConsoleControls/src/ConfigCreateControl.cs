@@ -783,6 +783,7 @@ namespace Syslog.Console.Controls
 			viewer.PreviewTextBox.Text = BuildConfiguration();
 			viewer.PreviewTextBox.SelectAll();
 			viewer.ShowDialog();
+			viewer.Dispose();
 		}
 
 		private void ConfigSaveButton_Click(object sender, System.EventArgs e)

@@ -35,7 +35,8 @@ namespace Syslog.Console.Controls
 		/// </summary>
 		private void InitializeComponent()
 		{
-			this.AddressErrorProvider = new ErrorProvider();
+			this.components = new System.ComponentModel.Container();
+			this.AddressErrorProvider = new ErrorProvider(this.components);
 
 			this.Font = new System.Drawing.Font("Tahoma",
 				9.0F, System.Drawing.FontStyle.Regular,

@@ -401,12 +401,13 @@ namespace Syslog.Console.Controls
 		{
 			this.SyslogService.Refresh();
 
-			// Every poll resets the selection to the registry value. A value outside the three
-			// listed modes gives -1 and clears the selection.
-			this.StartupMode.SelectedIndex =
-				this.StartupMode.FindString(
-					ServiceStartupModeType.ToString(
-						this.SyslogService.StartupMode));
+			// Every poll resets the selection to the registry value, unless a new selection waits
+			// for Apply. A value outside the three listed modes gives -1 and clears the selection.
+			if (!this.ApplyButton.Enabled)
+				this.StartupMode.SelectedIndex =
+					this.StartupMode.FindString(
+						ServiceStartupModeType.ToString(
+							this.SyslogService.StartupMode));
 
 			this.UpdateServiceControlStatus(this.SyslogService.Status);
 		}

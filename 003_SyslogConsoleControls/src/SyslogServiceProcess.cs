@@ -29,6 +29,11 @@ namespace Syslog.Console.Controls
 		private ServiceController ServiceProcess = null;
 
 		/// <summary>
+		/// 操作対象のコンピュータの HKEY_LOCAL_MACHINE を参照します。
+		/// </summary>
+		private RegistryKey MachineRegistry = Registry.LocalMachine;
+
+		/// <summary>
 		/// ローカルコンピュータの Managed Syslog Server サービスの
 		/// プロセス情報を取得する SyslogServiceProcess クラスの
 		/// 新しいインスタンスを初期化します。
@@ -68,11 +73,13 @@ namespace Syslog.Console.Controls
 		{
 			get
 			{
-				// Always reads the local machine's registry, even for an instance built with
-				// another machine name. A missing key makes OpenSubKey return null.
+				// Reads the registry of the machine the instance was built for. A missing key
+				// means the service is not installed there.
 				using (RegistryKey key = 
-					Registry.LocalMachine.OpenSubKey(ServiceRegistryKey))
+					this.MachineRegistry.OpenSubKey(ServiceRegistryKey))
 				{
+					if (key == null)
+						throw new InvalidOperationException("サービスがインストールされていません。");
 					// Unboxing works only because the stored value is an int and
 					// ServiceStartupMode converts to and from int, as the setter shows.
 					return (ServiceStartupMode)
@@ -82,7 +89,7 @@ namespace Syslog.Console.Controls
 			set
 			{
 				using (RegistryKey key =
-					Registry.LocalMachine.OpenSubKey(ServiceRegistryKey, true))
+					this.MachineRegistry.OpenSubKey(ServiceRegistryKey, true))
 				{
 					// The int is written as a DWORD, matching what the getter unboxes.
 					key.SetValue(StartupModeRegistryKey, (int)value);
@@ -157,6 +164,8 @@ namespace Syslog.Console.Controls
 			if (this.ServiceProcess.ServiceName == ServiceID)
 			{
 			}
+			if (machineName != LocalMachineName)
+				this.MachineRegistry = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, machineName);
 		}
 
 	}

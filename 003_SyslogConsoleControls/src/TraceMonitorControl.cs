@@ -448,9 +448,9 @@ namespace Syslog.Console.Controls
                 this.TraceMonitorList.EnsureVisible(this.TraceMonitorList.Items.Count - 1);
             }
 
-            // Runs even when the view is empty, so the index passed can be -1; the list step above
-            // is the one guarded by a count check.
-            this.TraceMonitorGrid.Select(this.TraceDataView.Count - 1);
+            // An empty view has no row to select.
+            if (this.TraceDataView.Count > 0)
+                this.TraceMonitorGrid.Select(this.TraceDataView.Count - 1);
         }
 
         #region ツール バー制御メソッドおよびイベント ハンドラ 

@@ -107,7 +107,8 @@ namespace Syslog.Service
 					Console.WriteLine("Managed Syslog Server Started.");
 					Console.WriteLine(string.Format("Press the \"{0}\" + ENTER key for stopping this service.", ConsoleExitKey));
 
-					while(Console.ReadLine().ToLower() != ConsoleExitKey)
+					// 標準入力が終わったときも停止する
+					while((Console.ReadLine() ?? ConsoleExitKey).ToLower() != ConsoleExitKey)
 					{
 					}
 					Console.WriteLine();

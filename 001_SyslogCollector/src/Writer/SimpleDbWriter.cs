@@ -122,9 +122,9 @@ namespace Syslog.Collector.Writer
 				using (OleDbCommand insertCmd = CreateParameterCommand(conn))
 				{
 					SyslogMessage msg = message.Message;
-					// Only OleDbException is swallowed here. Anything else, such as a failed
-					// reverse lookup or a name rejected by CheckIdentifier, reaches Collect, which
-					// traces it.
+					// An OleDbException goes to debug output and is thrown again. It and anything
+					// else, such as a name rejected by CheckIdentifier, reach Collect, which traces
+					// it.
 					try
 					{
 						conn.ConnectionString = connectionString;
@@ -138,8 +138,16 @@ namespace Syslog.Collector.Writer
 						parameters["LocalInterfaceAddress"].Value = message.LocalEndPoint.Address.ToString();
 						parameters["LocalInterfacePort"].Value = message.LocalEndPoint.Port;
 						// A reverse DNS lookup runs for every message before the insert and can
-						// block on slow resolvers.
-						parameters["RemoteHostname"].Value = Dns.GetHostByAddress(message.RemoteEndPoint.Address).HostName;
+						// block on slow resolvers. An address that cannot be resolved is stored as
+						// its text.
+						try
+						{
+							parameters["RemoteHostname"].Value = Dns.GetHostByAddress(message.RemoteEndPoint.Address).HostName;
+						}
+						catch(System.Net.Sockets.SocketException)
+						{
+							parameters["RemoteHostname"].Value = message.RemoteEndPoint.Address.ToString();
+						}
 						parameters["RemoteAddress"].Value = message.RemoteEndPoint.Address.ToString();
 						parameters["RemotePort"].Value = message.RemoteEndPoint.Port;
 						parameters["Facility"].Value = msg.Facility;
@@ -154,6 +162,7 @@ namespace Syslog.Collector.Writer
 					catch(OleDbException ex)
 					{
 						Debug.WriteLine(ex);
+						throw;
 					}
 				}
 			}

@@ -145,9 +145,9 @@ namespace Syslog.Collector.Writer
 				throw secex;
 			}
 
-			// No MachineName is set, so entries go through the source on the local machine even
-			// when machineName names a remote one.
+			// Entries go through the source on machineName, the local machine unless configured.
 			eventLog = new EventLog();
+			eventLog.MachineName = machineName;
 			eventLog.Source = sourceName;
 			eventLog.WriteEntry( string.Format("The {0} was started.", Name ), EventLogEntryType.Information );
 		}

@@ -34,12 +34,12 @@ namespace Syslog.Collector.Writer
 		/// </summary>
 		public void Open()
 		{
-			// Reopening closes the current stream first. The disposed flag is cleared so a later
-			// Dispose writes the "stopped" line again.
+			// Reopening closes the current stream first. The disposed flag is cleared, also after
+			// Close, so a later Dispose writes the "stopped" line again.
 			if(SyslogWriter != null){
 				SyslogWriter.Close();
-				disposed = false;
 			}
+			disposed = false;
 
 			// 一度，保存先を取る
 			SetupTextWriter( DateTime.Now );
@@ -245,9 +245,9 @@ namespace Syslog.Collector.Writer
 			if( ConfigSetting[ConfigReturnCodeKey] != null ){
 				string code = ConfigSetting[ConfigReturnCodeKey].ToString();
 				StringBuilder sb = new StringBuilder(code);
-				// Double backslashes are collapsed first, so "\\n" turns into "\n" and then into a
-				// real newline. A literal backslash followed by n cannot be produced.
-				sb.Replace(@"\\", @"\");
+				// Double backslashes are set aside first and become one backslash last, so "\\n"
+				// gives a backslash followed by n instead of a newline.
+				sb.Replace(@"\\", "\uFFFF");
 				sb.Replace(@"\0", "\0");
 				sb.Replace(@"\a", "\a");
 				sb.Replace(@"\b", "\b");
@@ -256,6 +256,7 @@ namespace Syslog.Collector.Writer
 				sb.Replace(@"\r", "\r");
 				sb.Replace(@"\t", "\t");
 				sb.Replace(@"\v", "\v");
+				sb.Replace("\uFFFF", @"\");
 
 				ReturnCode = sb.ToString();
 

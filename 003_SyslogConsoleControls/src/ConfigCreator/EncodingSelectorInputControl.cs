@@ -191,6 +191,7 @@ namespace Syslog.Console.Controls.ConfigCreator
 			this.EncodingCombo.Name = "EncodingCombo";
 			this.EncodingCombo.Size = new System.Drawing.Size(224, 22);
 			this.EncodingCombo.TabIndex = 4;
+			this.EncodingCombo.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.EncodingCombo_KeyPress);
 			// 
 			// EncodingSelectorInputControl
 			// 

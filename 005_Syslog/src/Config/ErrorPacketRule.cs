@@ -47,7 +47,7 @@ namespace Syslog.Config {
 			}
 			//設定ファイルから不正なパケットの処理方法を取得できなかった時
 			//不正なパケットの処理方法をDropにする
-			return ErrorPacketRuleType.Drop;
+			return DefaultErrorPacketRule;
 		}
 	}
 }
